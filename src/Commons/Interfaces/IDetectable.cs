@@ -1,0 +1,7 @@
+namespace IXVEVO.TouchpointAnalyticsClient.Commons.Interfaces
+{
+    public interface IDetectable
+    {
+        string ID { get; }
+    }
+}

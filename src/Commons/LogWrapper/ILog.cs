@@ -1,0 +1,10 @@
+using System;
+
+namespace IXVEVO.TouchpointAnalyticsClient.Commons.LogWrapper
+{
+    public interface ILog
+    {
+        void Warn(string message);
+        void Warn(string message, Exception exception);
+    }
+}

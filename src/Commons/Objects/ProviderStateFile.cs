@@ -1,0 +1,6 @@
+namespace IXVEVO.TouchpointAnalyticsClient.Commons.Objects
+{
+    public class ProviderStateFile
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace IXVEVO.TouchpointAnalyticsClient.Commons
+{
+    public enum WindowsEventCodes
+    {
+        PROVIDER_DISK_LOGICAL_ERROR,
+        PROVIDER_DISK_LOGICAL_ERROR_CIM_NOT_FOUND_CLASS,
+        PROVIDER_DISK_LOGICAL_ERROR_PARSE,
+        PROVIDER_DISK_LOGICAL_ERROR_INTERPRETING_RESULTS
+    }
+}
