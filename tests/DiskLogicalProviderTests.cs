@@ -77,10 +77,12 @@ public class DiskLogicalProviderTests
     }
 
     [Fact]
-    public void FailuresOutsideOneDriveCollectNothing()
+    public void QueryFailureCollectsNothingAndEncryptedSetFailureReportsUnencrypted()
     {
         Assert.Empty(Collect(new TestProvider { Query = () => new ProviderDataQuery("SELECT * FROM Win32_Missing") }));
-        Assert.Empty(Collect(new TestProvider { Encrypted = () => throw new IOException("no volumes") }));
+        var drives = Collect(new TestProvider { Encrypted = () => throw new IOException("no volumes") });
+        Assert.Equal(Collect(new DiskLogicalProvider()).Count, drives.Count);
+        Assert.All(drives, d => Assert.False(d.Encryption));
     }
 
     [Fact]

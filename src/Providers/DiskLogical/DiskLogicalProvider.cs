@@ -69,9 +69,17 @@ namespace IXVEVO.TouchpointAnalyticsClient.Providers.DiskLogical
 
             try
             {
-                // A failure here lands in the outer catch, and collection then proceeds with an
-                // empty list.
-                var encryptedVolumes = GetEncryptedVolumes();
+                // If the encrypted volumes can't be read, the set stays empty and every drive is
+                // reported as unencrypted.
+                var encryptedVolumes = new HashSet<string>();
+                try
+                {
+                    encryptedVolumes = GetEncryptedVolumes();
+                }
+                catch (Exception e)
+                {
+                    LOG.Warn($"Could not read encrypted volumes: {e.Message}", e);
+                }
                 while (wmiQuery.MoveNext())
                 {
                     // A drive that fails to read is skipped, and the remaining drives are still
